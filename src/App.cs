@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-public class App : Singleton<App>
+public class App : SingletonMonoBehaviour<App>
 {
     public void Start()
     {
