@@ -158,8 +158,7 @@ bool muted = systems.All(system => !system.enableEmission);
 Host.Run(1 / 60f);
 Console.WriteLine($"15 CFX_ShurikenThreadFix: emission off on enable {muted}; a frame on, emitting {systems.All(system => system.enableEmission)}, playing {systems.All(system => system.IsAlive(false))}");
 
-var destroyer = new GameObject("Destroyer").AddComponent<Destroyer>();
-destroyer.transform.position = new Vector3(0, -10, 0);
+var destroyer = Host.Destroyer();
 var ball = Host.Ball("Ball");
 var wall = Host.Ball("Wall");
 destroyer.gameObject.SendMessage("OnTriggerEnter2D", ball);
@@ -261,6 +260,13 @@ public static class Host
         var effect = new GameObject(name);
         Child(effect.transform, "sparks").AddComponent<ParticleSystem>();
         return effect.AddComponent<ParticleSystem>();
+    }
+
+    public static Destroyer Destroyer()
+    {
+        var destroyer = new GameObject("Destroyer").AddComponent<Destroyer>();
+        destroyer.transform.position = new Vector3(0, -10, 0);
+        return destroyer;
     }
 
     public static Collider2D Ball(string tag)

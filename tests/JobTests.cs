@@ -307,8 +307,7 @@ public class JobTests
     [Fact]
     public void Destroyer_takes_balls_only_pulls_and_shrinks_them_then_destroys()
     {
-        var destroyer = new GameObject("Destroyer").AddComponent<Destroyer>();
-        destroyer.transform.position = new Vector3(0, -10, 0);
+        var destroyer = Host.Destroyer();
         var ball = Host.Ball("Ball");
         var wall = Host.Ball("Wall");
         destroyer.gameObject.SendMessage("OnTriggerEnter2D", ball);
