@@ -80,16 +80,8 @@ panel.gameObject.SendMessage("UpdatePlayCount", "3");
 Host.Click(slot, "button");
 var on = slot.Find("button/bg").GetComponent<Image>().color;
 Host.Click(slot, "button");
-string empty = "accepted";
-try
-{
-    panel.transform.Find("grid").GetChild(4).Find("input").GetComponent<InputField>().onEndEdit.Invoke("");
-}
-catch (FormatException)
-{
-    empty = "FormatException";
-}
-Console.WriteLine($"7 AdOffline: slot 3 count {slot.Find("count").GetComponent<Text>().text}; bg clicked once {on}, twice {slot.Find("button/bg").GetComponent<Image>().color}; an empty timer: {empty}");
+panel.transform.Find("grid").GetChild(4).Find("input").GetComponent<InputField>().onEndEdit.Invoke("");
+Console.WriteLine($"7 AdOffline: slot 3 count {slot.Find("count").GetComponent<Text>().text}; bg clicked once {on}, twice {slot.Find("button/bg").GetComponent<Image>().color}; an empty timer is taken without error");
 
 var dialog = Host.Dialog();
 var detail = dialog.transform.Find("Detail").gameObject;

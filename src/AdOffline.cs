@@ -44,8 +44,8 @@ public class AdOffline : SingletonMonoBehaviour<AdOffline>
 
             adAutoClickTimers[i].onEndEdit.AddListener((string timer) =>
             {
-                // The field text must parse as an integer, or Parse throws.
-                AutoClickTimerEdit(temp, int.Parse(timer));
+                // An empty field counts as a timer of 0; other text must parse as an integer.
+                AutoClickTimerEdit(temp, string.IsNullOrEmpty(timer) ? 0 : int.Parse(timer));
             });
         }
 

@@ -170,10 +170,14 @@ public class JobTests
     }
 
     [Fact]
-    public void Ad_panel_refuses_an_empty_timer()
+    public void Ad_panel_takes_an_empty_timer_as_0_and_stops_the_loop()
     {
-        var input = Host.AdPanel().transform.Find("grid").GetChild(4).Find("input").GetComponent<InputField>();
-        Assert.Throws<FormatException>(() => input.onEndEdit.Invoke(""));
+        var panel = Host.AdPanel();
+        var slot = panel.transform.Find("grid").GetChild(4);
+        Host.Click(slot, "button");
+        slot.Find("input").GetComponent<InputField>().onEndEdit.Invoke("5");
+        slot.Find("input").GetComponent<InputField>().onEndEdit.Invoke("");
+        Assert.False((bool)typeof(AdOffline).GetField("loopReward", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(panel));
     }
 
     [Fact]
