@@ -46,7 +46,7 @@ public class AndroidInterface : SingletonMonoBehaviour<AndroidInterface>
     
     public void GameFinish()
     {
-        jo.Call("GameFinish"); ;
+        jo.Call("GameFinish");
     }
 
     public void Quit()

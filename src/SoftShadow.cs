@@ -74,11 +74,11 @@ public class SoftShadow : Shadow
             verts1 = verts;
         }
 
-        Color punchColor = effectColor;
-        punchColor.a /= 4f;
+        Color shadowColor = effectColor;
+        shadowColor.a /= 4f;
         var start2 = 0;
         var end2 = verts1.Count;
-        ApplyShadowZeroAlloc(verts1, punchColor, start2, verts1.Count,effectDistance.x,effectDistance.y);
+        ApplyShadowZeroAlloc(verts1, shadowColor, start2, verts1.Count,effectDistance.x,effectDistance.y);
         // Each pass shadows the latest copy and appends a fresh copy at the end, so start2 follows
         // the previous end.
         for (int i=-1;i<2;i++)
@@ -88,7 +88,7 @@ public class SoftShadow : Shadow
                     continue;
                 start2 = end2;
                 end2 = verts1.Count;
-                ApplyShadowZeroAlloc(verts1, punchColor, start2, verts1.Count, effectDistance.x + i * blurSpread, effectDistance.y + j * blurSpread);
+                ApplyShadowZeroAlloc(verts1, shadowColor, start2, verts1.Count, effectDistance.x + i * blurSpread, effectDistance.y + j * blurSpread);
             }
         
         if (onlyInitialCharactersDropShadow)

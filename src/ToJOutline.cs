@@ -22,9 +22,9 @@ public class ToJOutline : Shadow
 
         var originalCount = verts.Count;
         // Reserved up front so the four appends never regrow the list.
-        var neededCpacity = verts.Count * 5;
-        if (verts.Capacity < neededCpacity)
-            verts.Capacity = neededCpacity;
+        var neededCapacity = verts.Count * 5;
+        if (verts.Capacity < neededCapacity)
+            verts.Capacity = neededCapacity;
 
         // original
         var start = 0;
