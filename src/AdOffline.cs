@@ -61,9 +61,9 @@ public class AdOffline : SingletonMonoBehaviour<AdOffline>
             rewardStartTime -= Time.deltaTime;
             if (rewardStartTime <= 0)
             {
-                // Reloads from slot 4's timer so the countdown repeats. If that timer is 0, the
-                // value stays 0 and the countdown halts.
-                rewardStartTime = adAutoClickTimerList[4];
+                // Reloads from the Rewarded slot's timer so the countdown repeats. If that timer is
+                // 0, the value stays 0 and the countdown halts.
+                rewardStartTime = adAutoClickTimerList[(int)AdController.AdBannerID.Rewarded];
             }
         }
 
@@ -72,7 +72,7 @@ public class AdOffline : SingletonMonoBehaviour<AdOffline>
             splashStartTime -= Time.deltaTime;
             if (splashStartTime <= 0)
             {
-                splashStartTime = adAutoClickTimerList[5];
+                splashStartTime = adAutoClickTimerList[(int)AdController.AdBannerID.Splash];
             }
         }
     }
@@ -165,10 +165,10 @@ public class AdOffline : SingletonMonoBehaviour<AdOffline>
         }
     }
 
-    public void UpdatePlayCount(string temp)
+    public void UpdatePlayCount(string slot)
     {
-        // temp must parse to a slot index from 0 to 8.
-        int playStyle = int.Parse(temp);
+        // slot is the slot index as text, from 0 to 8.
+        int playStyle = int.Parse(slot);
         adPlayCountList[playStyle]++;
         adShowCounts[playStyle].text = adPlayCountList[playStyle].ToString();
     }

@@ -6,10 +6,9 @@ public class FxBall : MonoBehaviour
     private float lifeTimer;
     public void Awake()
     {
-        ParticleSystem particleSystem = transform.GetChild(0).GetComponent<ParticleSystem>();
         // MainModule is a struct that still refers to the system, so caching it lets Init recolour
         // it.
-        mainModule = particleSystem.main;
+        mainModule = transform.GetChild(0).GetComponent<ParticleSystem>().main;
 
 
     }
