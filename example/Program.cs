@@ -15,7 +15,7 @@ string wake = Host.Run(0);
 
 new GameObject("App").AddComponent<App>();
 Host.Run(0.1f);
-Console.WriteLine($"1 App: sleepTimeout {Screen.sleepTimeout} (NeverSleep {SleepTimeout.NeverSleep}), targetFrameRate {Application.targetFrameRate}");
+Console.WriteLine($"App: sleepTimeout {Screen.sleepTimeout} (NeverSleep {SleepTimeout.NeverSleep}), targetFrameRate {Application.targetFrameRate}");
 
 ads.SendMessage("GetChannel", "6");
 string banner = $"Mi: by 3.2 s {Host.Run(3.2f)}, 30.8 s on {Host.Run(30.8f)}, 31.1 s on {Host.Run(0.3f)}";
@@ -36,7 +36,7 @@ catch (FormatException)
 {
     banner += $"; GetChannel(\"meta\"): FormatException, {Host.Run(4f)}";
 }
-Console.WriteLine("2 banner loop, " + banner);
+Console.WriteLine("Banner loop, " + banner);
 
 bool rewarded = false;
 adManager.PlayRewardVideo(() => rewarded = true);
@@ -46,7 +46,7 @@ ads.SendMessage("GetChannel", "1");
 string oppo = string.Join(" | ", Enumerable.Range(0, 3).Select(_ => { adManager.PlayRewardVideo(); return Host.Run(0); }));
 ads.SendMessage("GetChannel", "2");
 adManager.PlayRewardVideo();
-Console.WriteLine($"3 reward video: {reward}, callback ran {rewarded}; PlayRewardVideo() three times on Oppo: {oppo}; on Vivo: {Host.Run(0)}");
+Console.WriteLine($"Reward video: {reward}, callback ran {rewarded}; PlayRewardVideo() three times on Oppo: {oppo}; on Vivo: {Host.Run(0)}");
 
 var native = new List<ChannelType>();
 var fullScreen = new List<ChannelType>();
@@ -61,9 +61,9 @@ foreach (var channel in Enum.GetValues<ChannelType>())
         fullScreen.Add(channel);
 }
 adManager.MoreGames();
-Console.WriteLine($"4 PlayNative1 on {string.Join(", ", native)}; PlayFullScreenVideo on {string.Join(", ", fullScreen)}; MoreGames: {Host.Run(0)}");
+Console.WriteLine($"PlayNative1 on {string.Join(", ", native)}; PlayFullScreenVideo on {string.Join(", ", fullScreen)}; MoreGames: {Host.Run(0)}");
 
-Console.WriteLine($"5 back key, Escape: {Host.Run(1 / 60f, KeyCode.Escape)}; Backspace: {Host.Run(1 / 60f, KeyCode.Backspace)}");
+Console.WriteLine($"Back key, Escape: {Host.Run(1 / 60f, KeyCode.Escape)}; Backspace: {Host.Run(1 / 60f, KeyCode.Backspace)}");
 
 var played = new List<string>();
 androidInterface.GameStart();
@@ -71,7 +71,7 @@ androidInterface.GameFinish();
 androidInterface.PlayAd(() => played.Add("first"));
 androidInterface.PlayAd(() => played.Add("second"));
 androidInterface.gameObject.SendMessage("OnAdPlayed");
-Console.WriteLine($"6 AndroidInterface: on wake {wake}, contactUsControl {AndroidInterface.contactUsControl}; {Host.Run(0)}; OnAdPlayed ran the {string.Join(", ", played)} callback");
+Console.WriteLine($"AndroidInterface: on wake {wake}, contactUsControl {AndroidInterface.contactUsControl}; {Host.Run(0)}; OnAdPlayed ran the {string.Join(", ", played)} callback");
 
 var panel = Host.AdPanel();
 var slot = panel.transform.Find("grid").GetChild(3);
@@ -81,7 +81,7 @@ Host.Click(slot, "button");
 var on = slot.Find("button/bg").GetComponent<Image>().color;
 Host.Click(slot, "button");
 panel.transform.Find("grid").GetChild(4).Find("input").GetComponent<InputField>().onEndEdit.Invoke("");
-Console.WriteLine($"7 AdOffline: slot 3 count {slot.Find("count").GetComponent<Text>().text}; bg clicked once {on}, twice {slot.Find("button/bg").GetComponent<Image>().color}; an empty timer is taken without error");
+Console.WriteLine($"AdOffline: slot 3 count {slot.Find("count").GetComponent<Text>().text}; bg clicked once {on}, twice {slot.Find("button/bg").GetComponent<Image>().color}; an empty timer is taken without error");
 
 var dialog = Host.Dialog();
 var detail = dialog.transform.Find("Detail").gameObject;
@@ -91,7 +91,7 @@ Host.Click(dialog, "Detail/Cancel");
 Host.Click(dialog, "DisagreeButton");
 Host.Click(dialog, "AgreeButton");
 Host.Run(1 / 60f);
-Console.WriteLine($"8 consent: Detail opened {opened}, after Cancel {detail.activeSelf}; Agree: firstgame {PlayerPrefs.GetInt("firstgame")}, dialog gone {dialog == null}, scene \"{SceneManager.GetActiveScene().name}\"");
+Console.WriteLine($"Consent: Detail opened {opened}, after Cancel {detail.activeSelf}; Agree: firstgame {PlayerPrefs.GetInt("firstgame")}, dialog gone {dialog == null}, scene \"{SceneManager.GetActiveScene().name}\"");
 
 var timed = new GameObject("timed");
 timed.SetActive(false);
@@ -100,11 +100,11 @@ timed.SetActive(true);
 Host.Run(1.9f);
 bool lived = timed != null;
 Host.Run(0.2f);
-Console.WriteLine($"9 AutoDestroy, delayTime 2: alive at 1.9 s {lived}, at 2.1 s {timed != null}");
+Console.WriteLine($"AutoDestroy, delayTime 2: alive at 1.9 s {lived}, at 2.1 s {timed != null}");
 
 var spinner = new GameObject("spinner").AddComponent<CFX2_AutoRotate>();
 Host.Run(1f);
-Console.WriteLine($"10 CFX2_AutoRotate after 1 s: {spinner.transform.eulerAngles}");
+Console.WriteLine($"CFX2_AutoRotate after 1 s: {spinner.transform.eulerAngles}");
 
 var burst = Host.Effect("burst");
 burst.gameObject.AddComponent<CFX_AutoDestructShuriken>();
@@ -121,7 +121,7 @@ Host.Run(0.6f);
 bool deactivated = !pooled.gameObject.activeSelf;
 pooled.gameObject.SetActive(true);
 Host.Run(0.6f);
-Console.WriteLine($"11 CFX_AutoDestructShuriken: kept while its child plays {childKept}, gone 0.5 s after all stop {burst == null}; OnlyDeactivate: deactivated {deactivated}, again after enabling {!pooled.gameObject.activeSelf}");
+Console.WriteLine($"CFX_AutoDestructShuriken: kept while its child plays {childKept}, gone 0.5 s after all stop {burst == null}; OnlyDeactivate: deactivated {deactivated}, again after enabling {!pooled.gameObject.activeSelf}");
 
 var container = new GameObject("container").AddComponent<CFX_AutodestructWhenNoChildren>();
 var last = Host.Child(container.transform, "last");
@@ -129,9 +129,9 @@ Host.Run(1f);
 bool stayed = container != null;
 UnityEngine.Object.Destroy(last);
 Host.Run(2 / 60f);
-Console.WriteLine($"12 CFX_AutodestructWhenNoChildren: stays with a child {stayed}, gone after its last child {container == null}");
+Console.WriteLine($"CFX_AutodestructWhenNoChildren: stays with a child {stayed}, gone after its last child {container == null}");
 
-Console.WriteLine($"13 CFX_Demo_RandomDir: eulerAngles {new GameObject("random").AddComponent<CFX_Demo_RandomDir>().transform.eulerAngles}");
+Console.WriteLine($"CFX_Demo_RandomDir: eulerAngles {new GameObject("random").AddComponent<CFX_Demo_RandomDir>().transform.eulerAngles}");
 
 var orbit = new GameObject("camera").AddComponent<CFX_Demo_RotateCamera>();
 orbit.rotationCenter = new GameObject("center").transform;
@@ -140,7 +140,7 @@ Host.Run(3f);
 var quarter = orbit.transform.position;
 CFX_Demo_RotateCamera.rotating = false;
 Host.Run(1f);
-Console.WriteLine($"14 CFX_Demo_RotateCamera: from (10, 0, 0) about the origin, after 3 s {quarter}; stopped, 1 s on {orbit.transform.position}");
+Console.WriteLine($"CFX_Demo_RotateCamera: from (10, 0, 0) about the origin, after 3 s {quarter}; stopped, 1 s on {orbit.transform.position}");
 
 var systems = Host.Effect("fixed").GetComponentsInChildren<ParticleSystem>();
 foreach (var system in systems)
@@ -148,7 +148,7 @@ foreach (var system in systems)
 systems[0].gameObject.AddComponent<CFX_ShurikenThreadFix>();
 bool muted = systems.All(system => !system.enableEmission);
 Host.Run(1 / 60f);
-Console.WriteLine($"15 CFX_ShurikenThreadFix: emission off on enable {muted}; a frame on, emitting {systems.All(system => system.enableEmission)}, playing {systems.All(system => system.IsAlive(false))}");
+Console.WriteLine($"CFX_ShurikenThreadFix: emission off on enable {muted}; a frame on, emitting {systems.All(system => system.enableEmission)}, playing {systems.All(system => system.IsAlive(false))}");
 
 var destroyer = Host.Destroyer();
 var ball = Host.Ball("Ball");
@@ -160,7 +160,7 @@ string first = $"scale {ball.transform.localScale}, position {ball.transform.pos
 Host.Run(42 / 60f);
 bool before = ball != null;
 Host.Run(1 / 60f);
-Console.WriteLine($"16 Destroyer: the ball's collider on {ball.enabled}; a frame on, {first}; alive after 43 frames {before}, after 44 {ball != null}; the wall left alone: collider on {wall.enabled}, scale {wall.transform.localScale}");
+Console.WriteLine($"Destroyer: the ball's collider on {ball.enabled}; a frame on, {first}; alive after 43 frames {before}, after 44 {ball != null}; the wall left alone: collider on {wall.enabled}, scale {wall.transform.localScale}");
 
 var fx = Host.FxBall();
 fx.Init(new Color(1, 0, 0));
@@ -170,13 +170,13 @@ bool fxLived = fx != null;
 Host.Run(0.2f);
 var bare = Host.FxBall();
 Host.Run(1 / 60f);
-Console.WriteLine($"17 FxBall: Init gives {fxColor}; lifeTime 1: alive at 0.9 s {fxLived}, at 1.1 s {fx != null}; without Init, gone on its first frame {bare == null}");
+Console.WriteLine($"FxBall: Init gives {fxColor}; lifeTime 1: alive at 0.9 s {fxLived}, at 1.1 s {fx != null}; without Init, gone on its first frame {bare == null}");
 
 var label = Host.Label("Hi all");
 label.gameObject.AddComponent<SoftShadow>();
 var soft = Engine.Draw(label);
 label.material.shader = Shader.Find("Text Effects/Fancy Text");
-Console.WriteLine($"18 SoftShadow on \"Hi all\" (30 vertices): {soft.Count}, offsets {string.Join(" ", Enumerable.Range(0, 10).Select(k => soft[k * 30].position))}, shadow {soft[0].color}; Fancy Text: uv1 zeroed on {Engine.Draw(label).Count(v => v.uv1.x == 0)}");
+Console.WriteLine($"SoftShadow on \"Hi all\" (30 vertices): {soft.Count}, offsets {string.Join(" ", Enumerable.Range(0, 10).Select(k => soft[k * 30].position))}, shadow {soft[0].color}; Fancy Text: uv1 zeroed on {Engine.Draw(label).Count(v => v.uv1.x == 0)}");
 
 var outlined = Host.Label("ab");
 outlined.gameObject.AddComponent<ToJOutline>();
@@ -185,7 +185,7 @@ outlined.material.shader = Shader.Find("Text Effects/Fancy Text");
 var image = new GameObject("image").AddComponent<Image>();
 image.material = outlined.material;
 image.gameObject.AddComponent<ToJOutline>();
-Console.WriteLine($"19 ToJOutline on \"ab\" (12 vertices): {outline.Count}, offsets {string.Join(" ", Enumerable.Range(0, 5).Select(k => outline[k * 12].position))}; Fancy Text: uv1 zeroed on {Engine.Draw(outlined).Count(v => v.uv1.x == 0)}; on an Image: {Engine.Draw(image).Count(v => v.uv1.x == 0)} of 30");
+Console.WriteLine($"ToJOutline on \"ab\" (12 vertices): {outline.Count}, offsets {string.Join(" ", Enumerable.Range(0, 5).Select(k => outline[k * 12].position))}; Fancy Text: uv1 zeroed on {Engine.Draw(outlined).Count(v => v.uv1.x == 0)}; on an Image: {Engine.Draw(image).Count(v => v.uv1.x == 0)} of 30");
 
 /// <summary>
 /// The host: the scene's objects as Unity loads them, and its frames at 60 a second.

@@ -1,4 +1,4 @@
-// One test for each job of shared/jobs.md, then the rules and error paths that the jobs rest on.
+// One test for each job of the scripts, then the rules and error paths that the jobs rest on.
 using System;
 using System.Linq;
 using UnityEngine;
